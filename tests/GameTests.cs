@@ -56,6 +56,37 @@ public class GameTests
     }
 
     [Fact]
+    public void NotesUnmuteTheMelodyForTheFocusedGroupAndMuteItForAnother()
+    {
+        Program.Build();
+        Do("OnButtonSkip", "OnClickNotes");
+        Assert.EndsWith("sound: melody playing (muted), rhythm playing", Program.Screen());
+        Do("wait 14");
+        var first = Notes.Single(n => n.gameObject.activeSelf);
+        Do("OnFocusedNeuroTag " + first.tagId);
+        var focus = GameObject.Find("ImageFocus");
+        Assert.Equal(first.transform.position.x, focus.transform.position.x);
+        Assert.Equal(first.transform.position.x, GameObject.Find("FocusedFrog").transform.position.x);
+        Assert.True(focus.GetComponent<Animator>().GetBool("FocusOn"));
+        Assert.True(GameObject.Find("AudioFocus").GetComponent<AudioSource>().isPlaying);
+        Do("wait 4.2");
+        Assert.False(Program.melodyAudio.mute);
+        Do("wait 4.6");
+        Assert.True(Program.melodyAudio.mute);
+        Assert.False(Shown("ImageFocus") || Shown("FocusedFrog"));
+    }
+
+    [Fact]
+    public void NotesIgnoreAFocusOutsideTheTagsAndReuseLandedNotes()
+    {
+        Program.Build();
+        Do("OnButtonSkip", "OnClickNotes", "OnFocusedNeuroTag 1", "OnFocusedNeuroTag 4");
+        Assert.Equal(-1.0f, GameObject.Find("ImageFocus").transform.position.x);
+        Do("wait 30");
+        Assert.InRange(Notes.Length, 8, 9);
+    }
+
+    [Fact]
     public void PianoStartsAndStopsBothTimelinesAndGoesBackToCalibration()
     {
         Program.Build();
@@ -66,6 +97,34 @@ public class GameTests
         Do("OnGameStart", "OnBackCalibration");
         Assert.Equal("SceneCalibration", Scene);
         Assert.EndsWith("sound: melody stopped, rhythm stopped", Program.Screen());
+    }
+
+    [Fact]
+    public void EachEndOfTheBgmResetsTheNoteManagersPlayParameters()
+    {
+        Program.Build();
+        Do("OnButtonSkip", "OnClickPiano", "OnGameStart");
+        SceneBase.noteManager.heartbeat = 0.0f;
+        Do("wait 18");
+        Assert.Equal(0.0f, SceneBase.noteManager.heartbeat);
+        Do("wait 0.2");
+        Assert.Equal(1.0f, SceneBase.noteManager.heartbeat);
+        SceneBase.noteManager.heartbeat = 0.0f;
+        Do("wait 18.1");
+        Assert.Equal(1.0f, SceneBase.noteManager.heartbeat);
+    }
+
+    [Fact]
+    public void FrogModelTurnsAndPulsesWithTheHeartbeat()
+    {
+        Program.Build();
+        Do("OnButtonSkip", "OnClickNotes", "wait 1.2");
+        var frog = GameObject.Find("FrogModel").transform;
+        float angle = frog.localRotation.eulerAngles.z;
+        Do("wait 1");
+        Assert.Equal(angle + 1.0f, frog.localRotation.eulerAngles.z);
+        Assert.Equal(10.0f + SceneBase.noteManager.heartbeat, frog.localScale.x);
+        Assert.InRange(SceneBase.noteManager.heartbeat, 0.0f, 0.99f);
     }
 
     [Fact]
