@@ -87,6 +87,33 @@ public class GameTests
     }
 
     [Fact]
+    public void KaeruMarksTheFocusedPartsAndReplaysWithTheNgPartsMuted()
+    {
+        Program.Build();
+        Do("OnButtonSkip", "OnClickKaeru");
+        Assert.Equal("Push Start Button", TextOf("TextMessage"));
+        Assert.DoesNotContain("NeuroTag", Program.Screen());
+        Do("OnGameStart", "wait 6.3", "OnFocusedNeuroTag", "wait 9", "OnFocusedNeuroTag", "wait 9");
+        Assert.Equal("RESULT\n\n[0] = OK\n[1] = NG\n[2] = OK\n[3] = NG\n", TextOf("TextMessage"));
+        var muted = new[] { Program.melodyAudio.mute }.Concat(Enumerable.Range(1, 3).Select(_ => { Do("wait 4.5"); return Program.melodyAudio.mute; }));
+        Assert.Equal(new[] { false, true, false, true }, muted.ToArray());
+    }
+
+    [Fact]
+    public void KaeruStopsMidwayIgnoresFocusOutsideTheGameMainAndShowsBeatAndLyric()
+    {
+        Program.Build();
+        Do("OnButtonSkip", "OnClickKaeru", "OnGameStart", "wait 5", "OnGameStop", "wait 5");
+        Assert.Equal("Push Start Button", TextOf("TextMessage"));
+        Assert.DoesNotContain("NeuroTag", Program.Screen());
+        Assert.EndsWith("melody stopped (muted), rhythm stopped", Program.Screen());
+        Do("OnGameStart", "wait 29.75", "OnFocusedNeuroTag");
+        Assert.Equal("**** **", TextOf("TextTempoCounter"));
+        Assert.Equal("ki ko e te ku ru", TextOf("TextSong"));
+        Assert.DoesNotContain(((SceneKaeru)Program.game.GetCurrentScene()).GetKaeruData(), part => part.isFocused);
+    }
+
+    [Fact]
     public void PianoStartsAndStopsBothTimelinesAndGoesBackToCalibration()
     {
         Program.Build();
