@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -95,8 +96,13 @@ public class GameTests
         Assert.DoesNotContain("NeuroTag", Program.Screen());
         Do("OnGameStart", "wait 6.3", "OnFocusedNeuroTag", "wait 9", "OnFocusedNeuroTag", "wait 9");
         Assert.Equal("RESULT\n\n[0] = OK\n[1] = NG\n[2] = OK\n[3] = NG\n", TextOf("TextMessage"));
-        var muted = new[] { Program.melodyAudio.mute }.Concat(Enumerable.Range(1, 3).Select(_ => { Do("wait 4.5"); return Program.melodyAudio.mute; }));
-        Assert.Equal(new[] { false, true, false, true }, muted.ToArray());
+        var muted = new List<bool> { Program.melodyAudio.mute };
+        for (int part = 1; part < GameManager.KAERU_MELODY_COUNT; part++)
+        {
+            Do("wait 4.5");
+            muted.Add(Program.melodyAudio.mute);
+        }
+        Assert.Equal(new[] { false, true, false, true }, muted);
     }
 
     [Fact]

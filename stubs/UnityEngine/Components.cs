@@ -37,7 +37,8 @@ namespace UnityEngine.Playables
 
     public class PlayableDirector : Behaviour
     {
-        public double time, duration;
+        double time;
+        public double duration;
         public PlayState state { get; private set; }
         public event Action signal;
 
