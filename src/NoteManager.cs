@@ -109,7 +109,7 @@ public class NoteManager : MonoBehaviour
         int neuroTagId = 0;
         if (neuroTags.Count > 0)
         {
-            neuroTagId = Random.Range(0, neuroTags.Count-1);
+            neuroTagId = Random.Range(0, neuroTags.Count);
             if (neuroTagId == spawnNeuroTagId)
             {
                 neuroTagId = spawnNeuroTagId + 1;
