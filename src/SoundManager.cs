@@ -271,7 +271,7 @@ public class SoundManager : MonoBehaviour
         if( tempoDt >= GameManager.KAERU_TEMPO_DT )
         {
             // テンポの経過時間を減算
-            tempoDt -= (float)GameManager.KAERU_TEMPO_DT;
+            tempoDt -= GameManager.KAERU_TEMPO_DT;
 
             // テンポカウンター更新
             tempoCounter++;
