@@ -157,7 +157,7 @@ public class NoteManager : MonoBehaviour
                 newNote.transform.SetParent(uiNoteParent.transform, false);
             }
 
-            newNote.gameObject.SetActive(true);
+            newNote.SetActive(true);
             newNote.transform.position = this.GetSpawnNotePosition(_tagId);
 
             retNewNote = newNote.GetComponent<Note>();

@@ -207,7 +207,7 @@ public class SoundManager : MonoBehaviour
         {
 			// Only the AudioSource on the melody timeline object is muted. If it has none, nothing
 			// happens.
-			AudioSource source = timelineMelody.gameObject.GetComponent<AudioSource>();
+			AudioSource source = timelineMelody.GetComponent<AudioSource>();
 			
 			if( source != null )
 			{
