@@ -262,8 +262,7 @@ public class SceneKaeru : SceneBase
         int[] neuroTagIdsArray;
         {
             neuroTagIdsArray = new int[] { 0, 1, 2, 3, };
-            var results = neuroTagIdsArray.OrderBy(i => System.Guid.NewGuid());
-            neuroTagIdsArray = results.ToArray();
+            neuroTagIdsArray = neuroTagIdsArray.OrderBy(i => System.Guid.NewGuid()).ToArray();
         }
 
         kaeruDataIndex = 0;
