@@ -81,8 +81,8 @@ public class NoteManager : MonoBehaviour
                         this.spawnNeuroTagId = GetSpawnNeuroTagId();
                         this.spawnNoteMelodyId = (spawnNoteTotal / GameManager.KAERU_NOTEGRP_COUNT) % GameManager.KAERU_MELODY_COUNT;
                     }
-                    Note newNode = this.SpawnNote(this.spawnNeuroTagId);
-                    newNode.SetParam(this.spawnNeuroTagId, noteId, this.spawnNoteMelodyId, this.spawnNoteSpeed);
+                    Note newNote = this.SpawnNote(this.spawnNeuroTagId);
+                    newNote.SetParam(this.spawnNeuroTagId, noteId, this.spawnNoteMelodyId, this.spawnNoteSpeed);
                     this.spawnNoteTotal++;
                 }
                 break;
